@@ -63,10 +63,11 @@ public class GameController : Singleton<GameController> {
 				hardLevel = 2;
 
 			} else if (distance >= 150 && distance < 200) {
+				// Rises once, on entering level 3.
+				if (hardLevel != 3) {
+					distanceFactor += 1;
+				}
 				hardLevel = 3;
-				// Runs every frame while between 150 and 200, so the factor keeps rising through
-				// that whole span.
-				distanceFactor += 1;
 
 			} else if (distance >= 200) {
 				hardLevel = 4;
@@ -85,9 +86,8 @@ public class GameController : Singleton<GameController> {
 		}
 			
 		int random = 0;
-		// The upper bound is exclusive for ints, so the last bar is never picked directly, only as
-		// a neighbour.
-		random = Random.Range (0, barArray.Length - 1);
+		// The upper bound is exclusive for ints, so this picks from the whole array.
+		random = Random.Range (0, barArray.Length);
 
 		// If the pick is busy, its neighbour is tried; if that is busy too, nothing spawns.
 		if (barArray[random].gameObject.activeInHierarchy) {
