@@ -12,24 +12,21 @@ public class GameTests {
 	public void TitleTogglesAndKeepsTheSoundAndPlayOpensTheGame (){
 		Play.Title ();
 		Introduce title = Play.Find<Introduce> ();
-		Assert.Equal ("sound_on", title.soundBtn.sprite.name);
-		Assert.True (title.titleAudio.isPlaying);
-
+		void Sound (bool on){
+			Assert.Equal (on ? 1 : 0, PlayerPrefs.GetInt ("Sound", 1));
+			Assert.Equal (on ? "sound_on" : "sound_off", title.soundBtn.sprite.name);
+			Assert.Equal (on, title.titleAudio.isPlaying);
+		}
+		Sound (true);
 		title.SoundOnOff ();
-		Assert.Equal (0, PlayerPrefs.GetInt ("Sound", 1));
-		Assert.Equal ("sound_off", title.soundBtn.sprite.name);
-		Assert.False (title.titleAudio.isPlaying);
+		Sound (false);
 
 		SceneManager.LoadScene ("Title");
 		Engine.Frame (Play.FrameTime);
 		title = Play.Find<Introduce> ();
-		Assert.Equal ("sound_off", title.soundBtn.sprite.name);
-		Assert.False (title.titleAudio.isPlaying);
-
+		Sound (false);
 		title.SoundOnOff ();
-		Assert.Equal (1, PlayerPrefs.GetInt ("Sound", 1));
-		Assert.Equal ("sound_on", title.soundBtn.sprite.name);
-		Assert.True (title.titleAudio.isPlaying);
+		Sound (true);
 
 		title.PlayBtn_Onclick ();
 		Assert.NotNull (Play.Find<GameController> ());
