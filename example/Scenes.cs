@@ -68,6 +68,7 @@ public static class Scenes {
 
 		UIManager ui = Add<UIManager> ("UIManager");
 		ui.distanceText = Add<Text> ("Distance", ui);
+		Add<Image> ("PlayButton", ui);
 	}
 
 	static GameObject Bars (string name, bool withObstacles){
