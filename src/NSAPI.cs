@@ -86,11 +86,14 @@ public class NSAPI :  MonoBehaviour {
 
 
 	/// <summary>
-	/// A later copy does not replace the instance, yet it is still kept across scenes.
+	/// A later copy, as from a reloaded scene, destroys itself, so only the first is kept across scenes.
 	/// </summary>
 	private void Awake(){
 		if (instance == null) {
 			instance = this;
+		} else if (instance != this) {
+			Destroy (this.gameObject);
+			return;
 		}
 		DontDestroyOnLoad (this.gameObject);
 
@@ -113,8 +116,8 @@ public class NSAPI :  MonoBehaviour {
 	#region AdMob - BannerAd
 
 	/// <summary>
-	/// Always uses the Android banner unit id, whatever the platform. Each call builds a new banner
-	/// and drops the reference to the old one.
+	/// Always uses the Android banner unit id, whatever the platform. Each call destroys the old banner
+	/// and builds a new one.
 	/// </summary>
 	public void loadBannerAd(NSAPI_AdSize size, NSAPI_AdPosition pos){
 		string adUnitId = this.admob_android_banner_adunit_id;
@@ -169,6 +172,9 @@ public class NSAPI :  MonoBehaviour {
 			
 		}
 
+		if (bannerView != null) {
+			bannerView.Destroy ();
+		}
 		bannerView = new BannerView(adUnitId, adSize, adPos);
 
 		bannerView.OnAdLoaded += HandleBannerOnAdLoaded;
@@ -257,12 +263,15 @@ public class NSAPI :  MonoBehaviour {
 	#region AdMob - InterstitialAd 
 
 	/// <summary>
-	/// Each call makes a new interstitial object and attaches fresh handlers to it.
+	/// Each call destroys the old interstitial, makes a new one and attaches fresh handlers to it.
 	/// </summary>
 	public void loadInterstitialAd(){
 		string adUnitId = this.admob_android_interstitial_adunit_id;
 
 
+		if (interstitial != null) {
+			interstitial.Destroy ();
+		}
 		interstitial = new InterstitialAd (adUnitId);
 
 		interstitial.OnAdLoaded += HandleInterstitialOnAdLoaded;

@@ -79,6 +79,11 @@ namespace GoogleMobileAds.Api {
 
 		protected virtual void Play (){
 		}
+
+		public void Destroy (){
+			loaded = false;
+			Console.WriteLine ("AdMob " + kind + " destroyed");
+		}
 	}
 
 	public class BannerView : Ad {

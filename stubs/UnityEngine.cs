@@ -36,6 +36,15 @@ namespace UnityEngine {
 			(target as GameObject ?? ((Component)target).gameObject).kept = true;
 		}
 
+		// Only game objects are destroyed here, with their children, at once rather than at the frame's end.
+		public static void Destroy (Object obj){
+			GameObject go = (GameObject)obj;
+			foreach (Transform child in go.transform.children)
+				Destroy (child.gameObject);
+			go.dead = true;
+			Engine.objects.Remove (go);
+		}
+
 		public static T FindObjectOfType<T> () where T : Component {
 			return Engine.objects.Where (go => go.activeInHierarchy).Select (go => go.GetComponent<T> ()).FirstOrDefault (c => c != null);
 		}

@@ -84,6 +84,7 @@ public class NSAPITests {
 		Assert.Contains ("send action launch", output);
 
 		Assert.DoesNotContain ("send action", Play.Output (() => SceneManager.LoadScene ("Title")));
+		Assert.Single (Engine.objects, go => go.GetComponent<NSAPI> () != null);
 
 		Assert.Contains ("send action alive", Play.Output (() => Play.Run (61)));
 		Assert.Equal (1, PlayerPrefs.GetInt ("alive_count"));
