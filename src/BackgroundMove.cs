@@ -10,11 +10,11 @@ public class BackgroundMove : ObjectMove {
 	/// </summary>
 	protected override void SetStartPosAndEndPos ()
 	{
-		Vector3 leftUpCamera = Camera.main.ScreenToWorldPoint (Vector3.zero);
+		Vector3 leftBottomCamera = Camera.main.ScreenToWorldPoint (Vector3.zero);
 		float halfWidth = spriteRender.bounds.size.x / 2;
 
 		startPos = spriteRender.bounds.size.x * transform.parent.GetComponentsInChildren<BackgroundMove>().Length;
-		endPos = leftUpCamera.x - halfWidth;
+		endPos = leftBottomCamera.x - halfWidth;
 	}
 
 	protected override void Update ()

@@ -24,11 +24,11 @@ public class BarMove : ObjectMove {
 	/// </summary>
 	protected override void SetStartPosAndEndPos ()
 	{
-		Vector3 leftUpCamera = Camera.main.ScreenToWorldPoint (Vector3.zero);
+		Vector3 leftBottomCamera = Camera.main.ScreenToWorldPoint (Vector3.zero);
 		float halfWidth = spriteRender.bounds.size.x / 2;
 
-		startPos = -leftUpCamera.x + halfWidth + 0.5f;
-		endPos = leftUpCamera.x - halfWidth -1f;
+		startPos = -leftBottomCamera.x + halfWidth + 0.5f;
+		endPos = leftBottomCamera.x - halfWidth -1f;
 		
 		if(!firstBar)
 			gameObject.SetActive (false);

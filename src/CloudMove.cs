@@ -9,12 +9,12 @@ public class CloudMove : ObjectMove {
 	/// </summary>
 	protected override void SetStartPosAndEndPos ()
 	{
-		Vector3 leftUpCamera = Camera.main.ScreenToWorldPoint (Vector3.zero);
+		Vector3 leftBottomCamera = Camera.main.ScreenToWorldPoint (Vector3.zero);
 		float halfWidth = spriteRender.bounds.size.x / 2;
 
 
-		startPos = -leftUpCamera.x + halfWidth ; 
-		endPos = leftUpCamera.x - halfWidth ;
+		startPos = -leftBottomCamera.x + halfWidth ; 
+		endPos = leftBottomCamera.x - halfWidth ;
 
 	}
 

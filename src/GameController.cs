@@ -46,9 +46,9 @@ public class GameController : Singleton<GameController> {
 		easyBarsList = easyBars.GetComponentsInChildren<BarMove> (true);
 		normalBarsList = normalBars.GetComponentsInChildren<BarMove> (true);
 
-		Vector3 leftUpCamera = Camera.main.ScreenToWorldPoint (Vector3.zero);
+		Vector3 leftBottomCamera = Camera.main.ScreenToWorldPoint (Vector3.zero);
 		// The check point sits at the right screen edge, mirroring the left edge's x.
-		checkPoint.localPosition = new Vector3 (-leftUpCamera.x, checkPoint.localPosition.y, 0);
+		checkPoint.localPosition = new Vector3 (-leftBottomCamera.x, checkPoint.localPosition.y, 0);
 	}
 	
 	// Update is called once per frame
