@@ -85,9 +85,8 @@ public class GameController : Singleton<GameController> {
 			barArray = normalBarsList;
 		}
 			
-		int random = 0;
 		// The upper bound is exclusive for ints, so this picks from the whole array.
-		random = Random.Range (0, barArray.Length);
+		int random = Random.Range (0, barArray.Length);
 
 		// If the pick is busy, its neighbour is tried; if that is busy too, nothing spawns.
 		if (barArray[random].gameObject.activeInHierarchy) {

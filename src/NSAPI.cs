@@ -620,7 +620,7 @@ public class NSAPI :  MonoBehaviour {
 			sendGnuStat("new",string.Empty);
 		}
 
-		string now_date = DateTime.Now.ToShortDateString().ToString();
+		string now_date = DateTime.Now.ToShortDateString();
 		if (PlayerPrefs.GetString("date_send") != now_date){
 			PlayerPrefs.SetString ("date_send",now_date);
 			PlayerPrefs.Save ();
